@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Drives the bonus-mode banner animator: "enter" shows it and any mode switch resets it.
+/// </summary>
+public class GoldenRushControl : MonoBehaviour {
+
+    Animator anim;
+
+    void Awake()
+    {
+        anim = GetComponent<Animator>();
+        // The handler is subscribed without a matching unsubscribe in this class.
+        EventManager.onSwitchMode += OnSwitchMode;
+    }
+
+    void OnSwitchMode(bool flag)
+    {
+        anim.SetTrigger("reset");
+    }
+
+    public void SetGoldenRush()
+    {
+        anim.SetTrigger("enter");
+    }
+}

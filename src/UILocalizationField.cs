@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Scripts.Utilities;
+
+
+public class UILocalizationField : MonoBehaviour
+{
+    Text mText;
+
+    public string stringID;
+    string value;
+
+    public void Localize(Font font)
+    {
+        // GetValue stores the result in value, which is read on the next line.
+        GetValue(stringID);
+        mText.text = value;
+        mText.font = font;
+    }
+
+    public string GetValue(string stringID)
+    {
+        // An empty ID returns early and leaves value and stringID unchanged, so the text keeps its
+        // previous value.
+        if (string.IsNullOrEmpty(stringID))
+        {
+            return string.Empty;
+        }
+        else
+        {
+            this.stringID = stringID;
+        }
+
+        value = LocalizationManager.Instance.GetTextByKey(stringID);
+
+        return value;
+    }
+
+    void Start()
+    {
+        mText = GetComponent<Text>();
+        
+        // The handler is added on Start and never removed in the code shown, so it is still called
+        // after this component is destroyed.
+        LocalizationManager.onChangeLanguage += Localize;
+
+        // stringID is passed where a language key is expected, so the font here is normally the
+        // standard one until a language change sets it again.
+        Localize(LocalizationManager.Instance.GetFont(stringID));
+    }
+}
