@@ -207,7 +207,7 @@ public class CameraControl : MonoBehaviour {
 
 
 
-        if (gameManager.GetGuiState() == GUI_STATE.MENU) {
+        if (gameManager.GetGuiState() == GuiState.Menu) {
             return;
         }
 

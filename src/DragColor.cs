@@ -1,0 +1,9 @@
+/// <summary>
+/// Colour of the swipe tutor line.
+/// </summary>
+public enum DragColor
+{
+    White,
+    Green,
+    Red
+}

@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+
+namespace Assets.Scripts.Utilities
+{
+    /// <summary>
+    /// Vector3 is not marked Serializable, so saved positions go through this copy of it.
+    /// </summary>
+    [Serializable]
+    public struct SerializableVector3
+    {
+        public float x;
+        public float y;
+        public float z;
+
+        public SerializableVector3(float x, float y, float z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public static implicit operator Vector3(SerializableVector3 value)
+        {
+            return new Vector3(value.x, value.y, value.z);
+        }
+
+        public static implicit operator SerializableVector3(Vector3 value)
+        {
+            return new SerializableVector3(value.x, value.y, value.z);
+        }
+    }
+}

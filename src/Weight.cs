@@ -1,0 +1,9 @@
+/// <summary>
+/// Weapon weight shown in the shop specs: light, middle, heavy.
+/// </summary>
+public enum Weight
+{
+    L,
+    M,
+    H
+}
