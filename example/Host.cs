@@ -20,6 +20,10 @@ public static class Host
         "quit",
     };
 
+    /// <summary>The tutorial hints GameManager and GuiManager play on the tutor animator.</summary>
+    static readonly string[] Hints = { "full1", "full2", "full3", "full4", "full5", "full5.5", "full6", "nextTap", "lockMediation",
+        "lockDefault", "mediation", "endless", "trees", "target", "gotoNextMode" };
+
     public static void Main()
     {
         Scene.Build();
@@ -72,10 +76,10 @@ public static class Host
         for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime)); i++)
         {
             Engine.Step();
-            // A pop-up's exit or close animation ends by hiding it.
+            // A pop-up's exit animation ends by hiding it (the achievements pop-up's close ends with its event, PopUpAchivmentsReciver.Send).
             foreach (var anim in UnityEngine.Object.FindObjectsOfType<Animator>())
                 if (anim.name.StartsWith("popUp", StringComparison.OrdinalIgnoreCase) || anim.name == "newRecord")
-                    if (anim.GetCurrentAnimatorStateInfo(0).IsName("exit") || anim.GetCurrentAnimatorStateInfo(0).IsName("close"))
+                    if (anim.GetCurrentAnimatorStateInfo(0).IsName("exit"))
                         anim.gameObject.SetActive(false);
         }
     }
@@ -115,6 +119,9 @@ public static class Host
             (g.transform.parent != null && g.transform.parent.name == "Canvas" || g.name == "gachaPack" ||
             g.name.StartsWith("popUp", StringComparison.OrdinalIgnoreCase) && g.GetComponent<Animator>() != null));
         Console.WriteLine("windows: " + string.Join(", ", windows.Select(g => g.name)));
+        var tutor = (Animator)Scene.Get(UnityEngine.Object.FindObjectOfType<GuiManager>(), "tutorAnim");
+        var hint = Hints.FirstOrDefault(h => tutor.GetCurrentAnimatorStateInfo(0).IsName(h));
+        if (hint != null) Console.WriteLine("hint: " + hint);
         var texts = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Text>()).Where(t => t != null && t.enabled && !string.IsNullOrEmpty(t.text));
         Console.WriteLine("texts: " + string.Join("  ", texts.Select(t => $"{t.name}=\"{t.text}\"")));
     }

@@ -71,4 +71,13 @@ public class FullTutorSoundReciever : MonoBehaviour {
     {
         themeLink = SoundManager.PlayLooped("tutorTheme");
     }
+
+    /// <summary>
+    /// The last animation event: the full tutorial is over and hides itself.
+    /// </summary>
+    public void End()
+    {
+        EventManager.FullTutorFinished();
+        gameObject.SetActive(false);
+    }
 }

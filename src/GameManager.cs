@@ -276,6 +276,8 @@ public class GameManager : MonoBehaviour
 			SavePlayerData ();
 			LoadPlayerData ();
         }
+        // One visit per launch; ShowAds picks the ad type by this count.
+        playerData.gameVisit++;
         AnalyticsManager.Instance.Init();
         curWeaponSwapedRenderers = new List<Renderer>();
         needNewVersion = false;
@@ -329,6 +331,7 @@ public class GameManager : MonoBehaviour
         SetStats();
         generator.GenerateStart();
         Tutor();
+        FullTutor();
         SetIdleTutor();
         StopCombobarsCoroutine();
         CheckWeaponMaterial();
@@ -486,21 +489,28 @@ public class GameManager : MonoBehaviour
         {
             case GameMode.Meditation:
                 guiManager.PrepareZen(true);
+                guiManager.SetBestText(meditationBestText);
                 break;
             case GameMode.Endless:
                 guiManager.PrepareEndless(true);
+                guiManager.SetBestText(endlessBestText);
                 GeneratorEndlessTVInit();
                 break;
             case GameMode.Trees:
                 guiManager.PrepareTrees(true);
+                guiManager.SetBestText(treesBestText);
                 break;
             case GameMode.Target:
                 guiManager.PrepareTargetAttemt();
                 guiManager.PrepareTarget(true);
+                guiManager.SetBestText(targetBestText);
                 break;
             default:
                 break;
         }
+
+        guiManager.SetMode();
+        soundController.SwitchSoundMode(mode);
     }
 
     private void OnKnifeSwiped()
@@ -934,6 +944,7 @@ public class GameManager : MonoBehaviour
             curWeaponRig.angularVelocity.z, coinsMultiplier * points, PoinsType.Thrust, generator.mode);
         SetSmile();
 
+        guiManager.SetTargetAttempt(Attempt, coinsMultiplier * points);
         Attempt++;
         targetChestCounterControl.SetShootAnim(Attempt);
 

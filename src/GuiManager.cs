@@ -1100,8 +1100,14 @@ public class GuiManager : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// As with the current number, a count of 0 (the knife landed) resets the counter instead of
+    /// playing "boom".
+    /// </summary>
     public void SetTurnCount(int count, int combo)
     {
+        turnCountAnim.GetComponentInChildren<Text>().text = string.Format("{0}", count);
+        turnCountAnim.SetTrigger(count == 0 ? "reset" : "boom");
     }
 
     /// <summary>
@@ -1148,22 +1154,33 @@ public class GuiManager : MonoBehaviour {
 
     public void FailTurnCount()
     {
+        turnCountAnim.SetTrigger("exit");
     }
 
     public void ResetTurnCount()
     {
+        turnCountAnim.SetTrigger("reset");
     }
 
     public void SetPoints(int points)
     {
+        pointsText.text = string.Format("+{0}", points);
+        pointsAnim.SetTrigger("enter");
     }
 
+    /// <summary>
+    /// The exit clip ends with PointsReciever.GetPoints, which adds the shown points to the current
+    /// number.
+    /// </summary>
     public void ApplyPoints()
     {
+        pointsAnim.SetTrigger("exit");
     }
 
     public void ResetPoints()
     {
+        pointsText.text = string.Empty;
+        pointsAnim.SetTrigger("reset");
     }
 
     public void SetCoins(int coins)
@@ -1190,6 +1207,8 @@ public class GuiManager : MonoBehaviour {
 
     public void SetCurrentText(string text)
     {
+        currentText.text = text;
+        currentTextAnim.SetTrigger(text == string.Empty ? "reset" : "enter");
     }
 
     /// <summary>

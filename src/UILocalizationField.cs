@@ -44,8 +44,7 @@ public class UILocalizationField : MonoBehaviour
         // after this component is destroyed.
         LocalizationManager.onChangeLanguage += Localize;
 
-        // stringID is passed where a language key is expected, so the font here is normally the
-        // standard one until a language change sets it again.
-        Localize(LocalizationManager.Instance.GetFont(stringID));
+        // The "KEY" row holds the language names, so this is the current language's font.
+        Localize(LocalizationManager.Instance.GetFont(LocalizationManager.Instance.GetTextByKey("KEY")));
     }
 }
