@@ -64,9 +64,10 @@ public static class Host
             }
             Frames(Engine.FrameTime);
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is InvalidOperationException || e is NullReferenceException)
+        catch (Exception e)
         {
-            Console.WriteLine("cannot: " + e.Message);
+            // A script's exception is printed and the game goes on, as in Unity.
+            Debug.LogException(e);
         }
         return true;
     }
@@ -123,6 +124,7 @@ public static class Host
         var hint = Hints.FirstOrDefault(h => tutor.GetCurrentAnimatorStateInfo(0).IsName(h));
         if (hint != null) Console.WriteLine("hint: " + hint);
         var texts = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Text>()).Where(t => t != null && t.enabled && !string.IsNullOrEmpty(t.text));
-        Console.WriteLine("texts: " + string.Join("  ", texts.Select(t => $"{t.name}=\"{t.text}\"")));
+        var meshes = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<TextMesh>()).Where(t => t != null && !string.IsNullOrEmpty(t.text));
+        Console.WriteLine("texts: " + string.Join("  ", texts.Select(t => $"{t.name}=\"{t.text}\"").Concat(meshes.Select(t => $"{t.name}=\"{t.text}\""))));
     }
 }

@@ -1011,6 +1011,7 @@ public class GameManager : MonoBehaviour
         if (Attempt == 8)
         {
             Attempt = 0;
+            guiManager.PrepareTargetAttemt();
         }
 
         ResetStats(false);

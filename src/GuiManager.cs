@@ -857,7 +857,7 @@ public class GuiManager : MonoBehaviour {
 
     private void CheckGacha()
     {
-        if (curGuiState == GuiState.GamePlay)
+        if (curGuiState != GuiState.GamePlay)
         {
             gachaControl.Init();
         }

@@ -47,6 +47,12 @@ public class IAPManager : MonoBehaviour, IStoreListener
         builder.AddProduct(weaponsPack5ProductId, ProductType.NonConsumable);
         builder.AddProduct(weaponsPack6ProductId, ProductType.NonConsumable);
 
+        builder.AddProduct(noAdsProductId, ProductType.NonConsumable);
+        builder.AddProduct(coins1ProductId, ProductType.Consumable);
+        builder.AddProduct(coins2ProductId, ProductType.Consumable);
+        builder.AddProduct(coins3ProductId, ProductType.Consumable);
+        builder.AddProduct(coins4ProductId, ProductType.Consumable);
+
         UnityPurchasing.Initialize(this, builder);
 
         purchaseWeaponClicked = false;

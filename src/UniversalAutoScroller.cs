@@ -106,12 +106,13 @@ public class UniversalAutoScroller : MonoBehaviour, IDragHandler, IEndDragHandle
             contentRect.anchoredPosition = new Vector2(newPos, contentRect.anchoredPosition.y);
         }
         contentRect.anchoredPosition = new Vector2(pos, contentRect.anchoredPosition.y);
-        // A move to smaller x is the next page, so the dot index goes up.
+        // A move to smaller x is the next page, so the dot index goes up. A snap back to the same
+        // page keeps it.
         if (contentRect.anchoredPosition.x < savedPosX)
         {
             selectBarIndex++;
         }
-        else
+        else if (contentRect.anchoredPosition.x > savedPosX)
         {
             selectBarIndex--;
         }
