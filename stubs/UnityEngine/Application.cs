@@ -42,8 +42,7 @@ public static class Application
     /// <summary>The last URL given to OpenURL (not Unity API; for tests).</summary>
     public static string lastOpenedUrl;
     public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); lastOpenedUrl = url; }
-    /// <summary>Prints and sets Engine.QuitRequested.</summary>
-    public static void Quit() { Console.WriteLine("Application.Quit"); Engine.QuitRequested = true; }
+    public static void Quit() => Console.WriteLine("Application.Quit");
 }
 
 public static class Screen

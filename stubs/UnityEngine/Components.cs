@@ -117,17 +117,15 @@ public struct AnimatorStateInfo
 
 /// <summary>
 /// No animation: SetTrigger records the trigger, which becomes the current state. It works while the object is
-/// active in the hierarchy (isInitialized); deactivating the object resets the state and the triggers.
+/// active in the hierarchy (isInitialized); deactivating the object resets the state.
 /// </summary>
 public class Animator : Behaviour
 {
-    internal List<string> triggers = new List<string>();
     internal string state = "";
     public bool isInitialized => go != null && go.activeInHierarchy;
-    public void SetTrigger(string name) { if (!isInitialized) return; if (!triggers.Contains(name)) triggers.Add(name); state = name; }
-    public void ResetTrigger(string name) => triggers.Remove(name);
+    public void SetTrigger(string name) { if (isInitialized) state = name; }
     public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
-    internal override void OnActive(bool active) { if (!active) { state = ""; triggers.Clear(); } }
+    internal override void OnActive(bool active) { if (!active) state = ""; }
 }
 
 /// <summary>No sound: isPlaying is true from Play until Stop, or until the clip's length has passed in game time
@@ -142,7 +140,6 @@ public class AudioSource : Behaviour
     double start;
     public bool isPlaying => playing && isActiveAndEnabled && (loop || Time.frameCount == startFrame || Engine.time < start + (clip != null ? clip.length : 0));
     public void Play() { playing = true; startFrame = Time.frameCount; start = Engine.time; }
-    public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
     public void Stop() => playing = false;
     internal override void OnActive(bool active) { if (!active) playing = false; else if (playOnAwake && clip != null && on) Play(); }
 }

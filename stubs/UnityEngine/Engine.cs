@@ -27,10 +27,6 @@ public static class Engine
 
     /// <summary>True once LoadScene has run: from then on new and activated objects wake at once.</summary>
     public static bool Loaded { get; private set; }
-    /// <summary>Called by SceneManager.LoadScene with the scene's name (or build index as text).</summary>
-    public static Action<string> OnLoadScene;
-    /// <summary>Set by Application.Quit.</summary>
-    public static bool QuitRequested;
     /// <summary>The scene's live objects in creation order.</summary>
     public static IReadOnlyList<GameObject> Objects => objects;
 
@@ -39,7 +35,7 @@ public static class Engine
     {
         foreach (var g in objects) { g.dead = true; foreach (var c in g.comps) c.dead = true; }
         objects.Clear(); behaviours.Clear(); coroutines.Clear(); doomed.Clear();
-        time = 0; frame = 0; Time.timeScale = 1; Loaded = false; QuitRequested = false;
+        time = 0; frame = 0; Time.timeScale = 1; Loaded = false;
         Input.EndFrame(); Input.pressed = false; Input.mousePosition = Vector3.zero; ped = null; EventSystem.current = null; Resources.cache.Clear();
         Application.Read(); Screen.Read(); Physics.gravity = new Vector3(0, -9.81f, 0);
         RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f); QualitySettings.shadowDistance = 150;
@@ -262,12 +258,6 @@ public static class Engine
 
     /// <summary>Runs frames for that much game time (rounded to whole frames, at least one for any positive time).</summary>
     public static void Run(float seconds) { int n = seconds > 0 ? Math.Max(1, (int)Math.Round(seconds / FrameTime)) : 0; for (int i = 0; i < n; i++) Step(); }
-    /// <summary>Runs frames until the condition holds (true) or the game time runs out (false).</summary>
-    public static bool RunUntil(Func<bool> condition, float maxSeconds = 10)
-    {
-        for (double end = time + maxSeconds; !condition(); Step()) if (time >= end) return false;
-        return true;
-    }
 
     // ---- destroy and find ----
 
@@ -473,10 +463,6 @@ public static class Engine
         if (e.dragging) EndDrag(target, position);
         ped = null;
     }
-
-    /// <summary>A tap: pointer down and up at once.</summary>
-    public static void Click(GameObject target) => Click(target, target != null ? (Vector2)target.transform.position : Vector2.zero);
-    public static void Click(GameObject target, Vector2 position) { PointerDown(target, position); PointerUp(target, position); }
 
     /// <summary>Pointer down at from, a frame, then dragFrames drag steps to to with a frame each, then release.</summary>
     public static void Swipe(GameObject target, Vector2 from, Vector2 to, int dragFrames = 5)

@@ -11,21 +11,16 @@ public delegate void UnityAction<T0>(T0 arg0);
 public abstract class UnityEventBase
 {
     internal readonly List<Delegate> listeners = new List<Delegate>();
-    public void RemoveAllListeners() => listeners.Clear();
-    /// <summary>The number of listeners added (not Unity API; for tests).</summary>
-    public int listenerCount => listeners.Count;
 }
 [Serializable]
 public class UnityEvent : UnityEventBase
 {
     public void AddListener(UnityAction call) => listeners.Add(call);
-    public void RemoveListener(UnityAction call) => listeners.Remove(call);
     public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 }
 [Serializable]
 public class UnityEvent<T0> : UnityEventBase
 {
     public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-    public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
     public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
 }

@@ -3,9 +3,8 @@ using System;
 
 namespace UnityEngine.SceneManagement;
 
-/// <summary>LoadScene prints and calls Engine.OnLoadScene (which the host may set).</summary>
+/// <summary>The scripts name the namespace; one scene is all there is, so loading only prints.</summary>
 public static class SceneManager
 {
-    public static void LoadScene(string sceneName) { Console.WriteLine("LoadScene: " + sceneName); Engine.OnLoadScene?.Invoke(sceneName); }
-    public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex.ToString());
+    public static void LoadScene(string sceneName) => Console.WriteLine("LoadScene: " + sceneName);
 }
