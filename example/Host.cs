@@ -11,7 +11,7 @@ public static class Host
     {
         "click <Type>.<Method> [arg]   call a public method of the scene's component (a button or an animation event)",
         "toggle <object name>          tap a Toggle",
-        "swipe <x1> <y1> <x2> <y2>     pointer down on the touch area, drag, release (screen pixels)",
+        "swipe <x1> <y1> <x2> <y2> [object]   pointer down on the touch area (or that object), drag, release (screen pixels)",
         "hit <object name> [blade|handle]   the knife's blade or handle touches that collider",
         "key escape                    the back key, for one frame",
         "wait <seconds>                run frames for that much game time",
@@ -54,8 +54,8 @@ public static class Host
                     if (toggle.group == null || !toggle.isOn) toggle.isOn = !toggle.isOn;
                     break;
                 case "swipe":
-                    var p = words.Skip(1).Select(float.Parse).ToArray();
-                    Engine.Swipe(Scene.TouchArea, new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
+                    var p = words.Skip(1).Take(4).Select(float.Parse).ToArray();
+                    Engine.Swipe(words.Length > 5 ? Find(words[5]) : Scene.TouchArea, new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
                     break;
                 case "hit": Hit(Find(words[1]), words.Length > 2 ? words[2] : "blade"); break;
                 case "key": Engine.PressKey(KeyCode.Escape); break;

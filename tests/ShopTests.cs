@@ -148,4 +148,25 @@ public class ShopTests
         }
         Assert.False(Items[29].isNew);
     }
+    [Fact]
+    public void TheStripPagesBySwipeAndThePreviewTurnsByDrag()
+    {
+        Start();
+        Play.Game.playerData.shopThirdTutor = false;
+        Play.Do("click GuiManager.ButtonWeapons", "click AutoScroller.SetScrolState 1", "wait 0.5");
+        var scroller = UnityEngine.Object.FindObjectOfType<AutoScroller>();
+        // A swipe to the left pages on, a short one snaps back, one to the right pages back.
+        Play.Do("swipe 900 1000 200 1000 ShopStrip", "wait 0.5");
+        Assert.Equal(ScrolState.L2, Scene.Get(scroller, "state"));
+        Assert.Equal(-656, ((RectTransform)Scene.Get(scroller, "rect")).offsetMin.x, 0);
+        Play.Do("swipe 600 1000 560 1000 ShopStrip", "wait 0.5");
+        Assert.Equal(ScrolState.L2, Scene.Get(scroller, "state"));
+        Play.Do("swipe 200 1000 900 1000 ShopStrip", "wait 0.5");
+        Assert.Equal(ScrolState.L, Scene.Get(scroller, "state"));
+
+        var knife = (Transform)Scene.Get(WeaponPreview3D.Instance, "rotateTransfrom");
+        var idle = knife.eulerAngles.y;
+        Play.Do("swipe 200 1000 900 1000 PreviewArea");
+        Assert.NotEqual(idle, knife.eulerAngles.y);
+    }
 }
