@@ -87,8 +87,7 @@ public class Generator : MonoBehaviour
     {
         // Next goes Meditation, Endless, Trees, Target and round; prev goes back.
         mode = (GameMode)(((int)mode + (next ? 1 : 3)) % 4);
-        if (gameManager.gameState != GameState.Menu)
-            GenerateStart();
+        Restart();
     }
 
     private void Restart()

@@ -106,7 +106,7 @@ public static class SoundManager
     static SoundList.Clip Find(string key)
     {
         // До Init звуки не играют
-        return string.IsNullOrEmpty(key) || soundList == null ? null : soundList.GetClip(key.GetHashCode());
+        return soundList == null ? null : soundList.GetClip(key.GetHashCode());
     }
 
     static IEnumerator PlayDelayed(SoundList.Clip clip, float? volume)
@@ -120,7 +120,7 @@ public static class SoundManager
     static AudioSource PlayClip(SoundList.Clip clip, float? volume, bool loop)
     {
         var source = FreeSource();
-        if (source == null || clip.variants.Length == 0)
+        if (source == null)
             return null;
 
         var options = clip.options;
