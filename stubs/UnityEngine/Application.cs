@@ -13,15 +13,14 @@ using Env = System.Environment;
 
 namespace UnityEngine;
 
-public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+/// <summary>The languages the game lists, and Finnish, which it doesn't.</summary>
 public enum SystemLanguage
 {
-    Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish,
-    French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish,
-    Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese,
-    ChineseSimplified, ChineseTraditional, Unknown, Hungarian = Hugarian
+    Arabic, Belarusian, Czech, Dutch, English, Finnish, French, German, Greek, Hungarian, Italian, Japanese, Korean, Latvian, Polish,
+    Portuguese, Russian, Spanish, Turkish, Ukrainian, ChineseSimplified, ChineseTraditional
 }
-public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+public enum KeyCode { Escape = 27 }
 
 public static class Application
 {
@@ -35,7 +34,7 @@ public static class Application
         lastOpenedUrl = null;
     }
     /// <summary>The save folder, created on demand.</summary>
-    public static string persistentDataPath { get { Directory.CreateDirectory(save); return save; } set => save = Path.GetFullPath(value); }
+    public static string persistentDataPath { get { Directory.CreateDirectory(save); return save; } }
     public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
     public static SystemLanguage systemLanguage { get; set; }
     public static NetworkReachability internetReachability { get; set; }
@@ -82,12 +81,11 @@ public static class Time
     public static int frameCount => Engine.frame;
 }
 
-/// <summary>Prints to the console with a prefix: [log], [warning], [error], [exception].</summary>
+/// <summary>Prints to the console with a prefix: [log], [error], [exception].</summary>
 public static class Debug
 {
     static void Print(string kind, object message) => Console.WriteLine("[" + kind + "] " + message);
     public static void Log(object message) => Print("log", message);
-    public static void LogWarning(object message) => Print("warning", message);
     public static void LogError(object message) => Print("error", message);
     public static void LogException(Exception exception) => Print("exception", exception);
 }

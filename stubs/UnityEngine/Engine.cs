@@ -18,10 +18,8 @@ public static class Engine
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
     internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-    static readonly List<(Object obj, double due)> doomed = new List<(Object, double)>();
     internal static double time;
     internal static int frame;
-    static PointerEventData ped;
     static readonly Assembly stubs = typeof(Object).Assembly;
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -34,9 +32,9 @@ public static class Engine
     public static void Reset()
     {
         foreach (var g in objects) { g.dead = true; foreach (var c in g.comps) c.dead = true; }
-        objects.Clear(); behaviours.Clear(); coroutines.Clear(); doomed.Clear();
+        objects.Clear(); behaviours.Clear(); coroutines.Clear();
         time = 0; frame = 0; Time.timeScale = 1; Loaded = false;
-        Input.EndFrame(); Input.pressed = false; Input.mousePosition = Vector3.zero; ped = null; EventSystem.current = null; Resources.cache.Clear();
+        Input.EndFrame(); Input.pressed = false; Input.mousePosition = Vector3.zero; Resources.cache.Clear();
         Application.Read(); Screen.Read(); Physics.gravity = new Vector3(0, -9.81f, 0);
         RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f); QualitySettings.shadowDistance = 150;
     }
@@ -78,7 +76,6 @@ public static class Engine
         if (!typeof(Component).IsAssignableFrom(t)) return Resources.Blank(t, name);
         var found = scene.Where(t.IsInstanceOfType).Take(2).ToList();
         if (found.Count == 1) return found[0];
-        if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
         var go = new GameObject(name);
         var comp = go.AddComponent(t);
         if (depth < 8) foreach (var c in go.comps.ToArray()) if (c is MonoBehaviour) Fill(c, depth + 1);
@@ -156,10 +153,7 @@ public static class Engine
     {
         if (methods.TryGetValue((type, name, args), out var m)) return m;
         for (var t = type; t != null && t != typeof(Object) && m == null; t = t.BaseType)
-        {
-            var ms = t.GetMethods(All).Where(x => x.Name == name && !x.IsGenericMethod).ToList();
-            m = ms.FirstOrDefault(x => x.GetParameters().Length == args) ?? ms.FirstOrDefault(x => x.GetParameters().Length == 0);
-        }
+            m = t.GetMethods(All).FirstOrDefault(x => x.Name == name && !x.IsGenericMethod && x.GetParameters().Length == args);
         return methods[(type, name, args)] = m;
     }
 
@@ -168,11 +162,7 @@ public static class Engine
     {
         var m = FindMethod(target.GetType(), name, args.Length);
         if (m == null) return false;
-        try
-        {
-            var r = m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
-            if (r is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e);
-        }
+        try { m.Invoke(target, args); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
         return true;
     }
@@ -233,7 +223,7 @@ public static class Engine
 
     /// <summary>
     /// One frame: time advances by FrameTime, Start for new behaviours, Update, coroutine steps, the simple
-    /// physics, pending destroys; then one-frame input (key presses) is cleared.
+    /// physics; then one-frame input (key presses) is cleared.
     /// </summary>
     public static void Step()
     {
@@ -245,8 +235,6 @@ public static class Engine
         RunCoroutines();
         foreach (var g in objects.ToArray())
             if (g.activeInHierarchy) foreach (var c in g.comps.ToArray()) if (c is Rigidbody rb) rb.Simulate(Time.deltaTime);
-        foreach (var d in doomed.ToArray()) if (d.due <= time + 1e-6) { doomed.Remove(d); DestroyNow(d.obj); }
-        behaviours.RemoveAll(b => b.dead);
         Input.EndFrame();
     }
 
@@ -259,34 +247,7 @@ public static class Engine
     /// <summary>Runs frames for that much game time (rounded to whole frames, at least one for any positive time).</summary>
     public static void Run(float seconds) { int n = seconds > 0 ? Math.Max(1, (int)Math.Round(seconds / FrameTime)) : 0; for (int i = 0; i < n; i++) Step(); }
 
-    // ---- destroy and find ----
-
-    internal static void Destroy(Object o, float t)
-    {
-        if (o != null && !doomed.Any(d => ReferenceEquals(d.obj, o))) doomed.Add((o, time + t));
-    }
-
-    internal static void DestroyNow(Object o)
-    {
-        if (o == null) return;
-        if (o is GameObject g)
-        {
-            var all = g.transform.GetComponentsInChildren<Transform>(true).Select(t => t.go).ToList();
-            if (Loaded && g.activeInHierarchy) Propagate(g, false);
-            foreach (var x in all) foreach (var c in x.comps.ToArray()) if (c is MonoBehaviour mb && mb.awoken && !mb.dead) Call(mb, "OnDestroy");
-            g.transform.p?.kids.Remove(g.transform);
-            foreach (var x in all) { x.dead = true; foreach (var c in x.comps) c.dead = true; objects.Remove(x); }
-        }
-        else if (o is Transform) Debug.LogError("Destroying the transform component is not allowed.");
-        else if (o is Component c)
-        {
-            if (c.go != null && c.go.activeInHierarchy && Loaded) Sleep(c);
-            if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
-            c.go?.comps.Remove(c);
-            c.dead = true;
-        }
-        else o.dead = true;
-    }
+    // ---- find ----
 
     internal static IEnumerable<Object> FindAll(Type type)
     {
@@ -300,28 +261,21 @@ public static class Engine
 
     // ---- instantiate ----
 
-    internal static Object Clone(Object orig, Transform parent, bool stays, Vector3? pos, Quaternion? rot)
+    internal static GameObject Clone(GameObject src)
     {
-        if (orig == null) throw new ArgumentException("The Object you want to instantiate is null.");
-        GameObject src = orig as GameObject ?? (orig as Component)?.go;
-        if (src == null) { var a = orig.Copy(); a.NewId(); a.name = orig.name + "(Clone)"; return a; }
         var map = new Dictionary<Object, Object>();
         var pairs = new List<(Component, Component)>();
         var root = CopyTree(src, map, pairs);
         root.name = src.name + "(Clone)";
         foreach (var (s, d) in pairs) CopyFields(s, d, map);
-        var rt = root.transform;
-        if (parent != null) { rt.p = parent; parent.kids.Add(rt); if (stays) { rt.position = src.transform.position; rt.rotation = src.transform.rotation; } }
-        if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot.Value; }
-        var all = rt.GetComponentsInChildren<Transform>(true).Select(t => t.go).ToList();
-        objects.AddRange(all);
+        objects.AddRange(root.transform.GetComponentsInChildren<Transform>(true).Select(t => t.go));
         if (Loaded && root.activeInHierarchy) Propagate(root, true);
-        return orig is GameObject ? root : map[orig];
+        return root;
     }
 
     static GameObject CopyTree(GameObject s, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
     {
-        var g = new GameObject(true) { name = s.name, tag = s.tag, self = s.self, hideFlags = s.hideFlags };
+        var g = new GameObject(true) { name = s.name, tag = s.tag, self = s.self };
         map[s] = g;
         foreach (var c in s.comps)
         {
@@ -349,25 +303,11 @@ public static class Engine
     {
         for (var t = s.GetType(); !bases.Contains(t); t = t.BaseType)
             foreach (var f in t.GetFields(All))
-                if (!f.IsStatic && (t.Assembly == stubs || IsSerialized(f))) f.SetValue(d, CopyValue(f.GetValue(s), map));
-    }
-
-    static object CopyValue(object v, Dictionary<Object, Object> map)
-    {
-        switch (v)
-        {
-            case Object o: return map.TryGetValue(o, out var m) ? m : o;
-            case Events.UnityEventBase e: return Activator.CreateInstance(e.GetType());
-            case Array a:
-                var na = (Array)a.Clone();
-                for (int i = 0; i < na.Length; i++) if (na.GetValue(i) is Object x) na.SetValue(CopyValue(x, map), i);
-                return na;
-            case IList l when v.GetType().IsGenericType:
-                var nl = (IList)Activator.CreateInstance(v.GetType());
-                foreach (var x in l) nl.Add(CopyValue(x, map));
-                return nl;
-            default: return v;
-        }
+                if (!f.IsStatic && (t.Assembly == stubs || IsSerialized(f)))
+                {
+                    var v = f.GetValue(s);
+                    f.SetValue(d, v is Object o && map.TryGetValue(o, out var m) ? m : v);
+                }
     }
 
     // ---- host input ----
@@ -375,13 +315,10 @@ public static class Engine
     /// <summary>Input.GetKeyDown(key) is true during the next frame.</summary>
     public static void PressKey(KeyCode key) => Input.keysDown.Add(key);
 
-    /// <summary>Delivers OnCollisionEnter(Collision) to the behaviours of target (other is the collider touched).</summary>
-    public static void Collide(GameObject target, Collider other, Collider thisCollider = null, Vector3? point = null)
+    /// <summary>Delivers OnCollisionEnter(Collision) to the behaviours of target (other is the collider touched, thisCollider target's own).</summary>
+    public static void Collide(GameObject target, Collider other, Collider thisCollider)
     {
-        thisCollider = thisCollider ?? target.GetComponentInChildren<Collider>(true);
-        var p = point ?? (thisCollider != null && thisCollider.go != null ? thisCollider.transform.position : target.transform.position);
-        var c = new Collision { collider = other, contacts = new[] { new ContactPoint { point = p, normal = Vector3.up, thisCollider = thisCollider, otherCollider = other } } };
-        Send(target, "OnCollisionEnter", c);
+        Send(target, "OnCollisionEnter", new Collision { collider = other, contacts = new[] { new ContactPoint { thisCollider = thisCollider } } });
     }
     /// <summary>Delivers OnTriggerEnter(Collider) to the behaviours of target.</summary>
     public static void Trigger(GameObject target, Collider other) => Send(target, "OnTriggerEnter", other);
@@ -392,7 +329,7 @@ public static class Engine
     public static void Quit() => ToAll("OnApplicationQuit");
     static void ToAll(string message, params object[] args) { foreach (var mb in behaviours.ToArray()) if (!mb.dead && mb.go.activeInHierarchy) Call(mb, message, args); }
 
-    // ---- pointer (one pointer, id 0, left button) ----
+    // ---- pointer (one pointer) ----
 
     static GameObject Handler<T>(GameObject target)
     {
@@ -408,69 +345,28 @@ public static class Engine
         return g;
     }
 
-    static void Press(Vector2 pos, bool down) { Input.pressed = down; Input.mousePosition = pos; }
-
-    static void Move(Vector2 pos)
+    /// <summary>
+    /// Pointer down on target at from (IPointerDownHandler, bubbling up to the parents), a frame, then five drag
+    /// steps to to with a frame each (IDragHandler; the first begins the drag), then the release (IPointerUpHandler
+    /// to the pressed object, then IEndDragHandler).
+    /// </summary>
+    public static void Swipe(GameObject target, Vector2 from, Vector2 to)
     {
-        ped.delta = pos - ped.position; ped.position = pos;
-        Input.mousePosition = pos;
-    }
-
-    /// <summary>Presses the pointer on target at a screen position (IPointerDownHandler, bubbling up to the parents).</summary>
-    public static void PointerDown(GameObject target, Vector2 position)
-    {
-        ped = new PointerEventData(EventSystem.current) { position = position, pressPosition = position, clickTime = (float)time, eligibleForClick = true };
-        Press(position, true);
-        ped.pointerPress = Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(ped)) ?? Handler<IPointerClickHandler>(target);
-        ped.pointerDrag = Handler<IDragHandler>(target) ?? Handler<IBeginDragHandler>(target) ?? Handler<IEndDragHandler>(target);
-    }
-
-    public static void BeginDrag(GameObject target, Vector2 position)
-    {
-        if (ped == null) PointerDown(target, position);
-        Move(position);
-        ped.dragging = true;
-        if (ped.pointerPress != ped.pointerDrag) ped.eligibleForClick = false;
-        Deliver<IBeginDragHandler>(ped.pointerDrag ?? target, h => h.OnBeginDrag(ped));
-    }
-
-    /// <summary>Moves the pressed pointer (IDragHandler); the first move begins the drag.</summary>
-    public static void Drag(GameObject target, Vector2 position)
-    {
-        if (ped == null || !ped.dragging) BeginDrag(target, position);
-        else Move(position);
-        Deliver<IDragHandler>(ped.pointerDrag ?? target, h => h.OnDrag(ped));
-    }
-
-    public static void EndDrag(GameObject target, Vector2 position)
-    {
-        if (ped == null || !ped.dragging) return;
-        if (position != ped.position) Move(position);
-        ped.dragging = false;
-        Deliver<IEndDragHandler>(ped.pointerDrag ?? target, h => h.OnEndDrag(ped));
-    }
-
-    /// <summary>Releases the pointer: PointerUp, PointerClick (when no drag took the press away), then EndDrag.</summary>
-    public static void PointerUp(GameObject target, Vector2 position)
-    {
-        if (ped == null) PointerDown(target, position);
-        if (position != ped.position) Move(position);
-        Press(position, false);
-        var e = ped;
-        Deliver<IPointerUpHandler>(e.pointerPress ?? target, h => h.OnPointerUp(e));
-        if (e.eligibleForClick && e.pointerPress != null && Handler<IPointerClickHandler>(target) == e.pointerPress)
-            Deliver<IPointerClickHandler>(e.pointerPress, h => h.OnPointerClick(e));
-        if (e.dragging) EndDrag(target, position);
-        ped = null;
-    }
-
-    /// <summary>Pointer down at from, a frame, then dragFrames drag steps to to with a frame each, then release.</summary>
-    public static void Swipe(GameObject target, Vector2 from, Vector2 to, int dragFrames = 5)
-    {
-        PointerDown(target, from);
+        var e = new PointerEventData(null) { position = from, pressPosition = from, clickTime = (float)time };
+        Input.pressed = true; Input.mousePosition = from;
+        var press = Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(e)) ?? target;
+        var drag = Handler<IDragHandler>(target) ?? Handler<IBeginDragHandler>(target) ?? Handler<IEndDragHandler>(target) ?? target;
         Step();
-        dragFrames = Math.Max(1, dragFrames);
-        for (int i = 1; i <= dragFrames; i++) { Drag(target, Vector2.Lerp(from, to, (float)i / dragFrames)); Step(); }
-        PointerUp(target, to);
+        for (int i = 1; i <= 5; i++)
+        {
+            var pos = Vector2.Lerp(from, to, i / 5f);
+            e.delta = pos - e.position; e.position = pos; Input.mousePosition = pos;
+            if (i == 1) Deliver<IBeginDragHandler>(drag, h => h.OnBeginDrag(e));
+            Deliver<IDragHandler>(drag, h => h.OnDrag(e));
+            Step();
+        }
+        Input.pressed = false;
+        Deliver<IPointerUpHandler>(press, h => h.OnPointerUp(e));
+        Deliver<IEndDragHandler>(drag, h => h.OnEndDrag(e));
     }
 }

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine;
 
-[Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+[Flags] public enum HideFlags { HideInHierarchy = 1 }
 
 /// <summary>Base of engine objects: a destroyed object compares equal to null, as in Unity.</summary>
 public class Object
@@ -17,7 +17,6 @@ public class Object
     string objName = "";
     public HideFlags hideFlags;
     public virtual string name { get => objName; set => objName = value; }
-    public int GetInstanceID() => id;
     internal void NewId() { id = ++lastId; dead = false; }
     internal Object Copy() => (Object)MemberwiseClone();
     static bool IsNull(Object o) => ReferenceEquals(o, null) || o.dead;
@@ -28,15 +27,9 @@ public class Object
     public override int GetHashCode() => id;
     public override string ToString() => name + " (" + GetType().FullName + ")";
 
-    public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
-    public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-    public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, null);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null, null);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, false, position, rotation);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, position, rotation);
-    public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-    public static Object FindObjectOfType(Type type) => Engine.FindAll(type).FirstOrDefault();
+    /// <summary>A copy of a GameObject and its children, named "(Clone)".</summary>
+    public static T Instantiate<T>(T original) where T : Object => (T)(Object)Engine.Clone(original as GameObject);
+    public static T FindObjectOfType<T>() where T : Object => (T)Engine.FindAll(typeof(T)).FirstOrDefault();
     public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(typeof(T)).Cast<T>().ToArray();
 }
 
@@ -46,7 +39,6 @@ public sealed class GameObject : Object
     internal bool self = true, asset;
     public string tag = "Untagged";
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, new Type[0]) { }
     public GameObject(string name, params Type[] components)
     {
@@ -58,7 +50,6 @@ public sealed class GameObject : Object
     internal GameObject(bool raw) { }
     internal void Attach(Component c) { c.go = this; comps.Add(c); if (c is MonoBehaviour mb) Engine.behaviours.Add(mb); }
 
-    public GameObject gameObject => this;
     public Transform transform => (Transform)comps[0];
     public bool activeSelf => self;
     public bool activeInHierarchy => self && !dead && (transform.p == null ? !asset : transform.p.go.activeInHierarchy);
@@ -67,7 +58,6 @@ public sealed class GameObject : Object
         if (self == value) return;
         bool was = activeInHierarchy; self = value; Engine.ActivityChanged(this, was);
     }
-    public bool CompareTag(string t) => tag == t;
 
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
     public Component AddComponent(Type type)
@@ -86,11 +76,6 @@ public sealed class GameObject : Object
     public T[] GetComponents<T>() => comps.Where(c => !c.dead).OfType<T>().ToArray();
     public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect(includeInactive).OfType<T>().ToArray();
-    public T GetComponentInParent<T>(bool includeInactive = false)
-    {
-        for (var t = transform; t != null; t = t.p) if (includeInactive || t.go.activeInHierarchy) { var c = t.go.GetComponent<T>(); if (c != null) return c; }
-        return default;
-    }
     internal IEnumerable<Component> Collect(bool inactive)
     {
         if (!inactive && !activeInHierarchy) yield break;
@@ -98,19 +83,8 @@ public sealed class GameObject : Object
         foreach (var k in transform.kids.ToArray()) foreach (var c in k.go.Collect(inactive)) yield return c;
     }
 
-    /// <summary>An active object by name, or by path from a root ("a/b").</summary>
-    public static GameObject Find(string name)
-    {
-        var parts = name.TrimStart('/').Split('/');
-        foreach (var g in Engine.objects.ToArray())
-        {
-            if (!g.activeInHierarchy || g.name != parts[0] || (parts.Length > 1 && g.transform.p != null)) continue;
-            if (parts.Length == 1) return g;
-            var t = g.transform.Find(string.Join("/", parts.Skip(1)));
-            if (t != null && t.go.activeInHierarchy) return t.go;
-        }
-        return null;
-    }
+    /// <summary>An active object by name.</summary>
+    public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 }
 
 public class Component : Object
@@ -118,14 +92,11 @@ public class Component : Object
     internal GameObject go;
     public GameObject gameObject => go;
     public Transform transform => go?.transform;
-    public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
-    public string tag { get => go?.tag; set => go.tag = value; }
+    public override string name => go != null ? go.name : base.name;
     public bool CompareTag(string t) => go != null && go.tag == t;
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type type) => go.GetComponent(type);
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-    public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
     /// <summary>Called by the engine when the object's activity in the hierarchy changes (after the scene load).</summary>
     internal virtual void OnActive(bool active) { }
 }
@@ -147,7 +118,6 @@ public class MonoBehaviour : Behaviour
         return Engine.StartCoroutine(this, routine);
     }
     public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-    public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.coroutines) if (c.owner == this && c.routine == routine) c.done = true; }
     public void StopAllCoroutines() { foreach (var c in Engine.coroutines) if (c.owner == this) c.done = true; }
 }
 

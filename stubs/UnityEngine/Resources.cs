@@ -28,11 +28,10 @@ public static class Resources
     {
         var full = Path.Combine(Root, path);
         var dir = Path.GetDirectoryName(full);
-        var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").Where(f => !f.EndsWith(".meta")).OrderBy(f => f).FirstOrDefault() : null;
+        var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault() : null;
         var json = full + ".json";
         Object result = null;
-        if ((type == typeof(Object) || type == typeof(ScriptableObject)) && File.Exists(json)) type = SoType(json) ?? typeof(TextAsset);
-        if (type == typeof(Object)) type = typeof(TextAsset);
+        if (type == typeof(Object)) type = SoType(json);
         var key = type.FullName + "|" + path;
         if (cache.TryGetValue(key, out var hit) && hit != null) return hit;
         if (typeof(ScriptableObject).IsAssignableFrom(type))
@@ -40,7 +39,7 @@ public static class Resources
             if (File.Exists(json)) { result = ScriptableObject.CreateInstance(type); Populate(result, File.ReadAllText(json)); }
         }
         else if (type == typeof(TextAsset)) { if (file != null) result = new TextAsset(File.ReadAllBytes(file)); }
-        else if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type)) result = Blank(type, Path.GetFileName(path));
+        else result = Blank(type, Path.GetFileName(path));
         if (result != null) result.name = Path.GetFileName(path);
         return cache[key] = result;
     }
@@ -52,14 +51,12 @@ public static class Resources
             .FirstOrDefault(t => t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t));
     }
 
-    /// <summary>A blank asset of the type, one per type and name (a GameObject is a prefab asset).</summary>
+    /// <summary>A blank asset of the type, one per type and name.</summary>
     internal static Object Blank(Type type, string name)
     {
-        if (type.IsAbstract || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) return null;
         var key = "blank|" + type.FullName + "|" + name;
-        if (cache.TryGetValue(key, out var o) && o != null) return o;
-        if (type == typeof(GameObject)) o = Engine.MakePrefab(new GameObject(name));
-        else o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
+        if (cache.TryGetValue(key, out var o)) return o;
+        o = (Object)Activator.CreateInstance(type, true);
         o.name = name;
         return cache[key] = o;
     }
@@ -99,7 +96,6 @@ public static class Resources
     class AssetConverter : JsonConverter
     {
         public override bool CanConvert(Type t) => typeof(Object).IsAssignableFrom(t);
-        public override bool CanWrite => false;
         public override void WriteJson(JsonWriter w, object v, JsonSerializer s) => throw new NotSupportedException();
         public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s)
         {

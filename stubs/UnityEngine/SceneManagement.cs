@@ -1,10 +1,5 @@
-// Part of the plain stand-in of the Unity engine: UnityEngine.SceneManagement (scene loading hands over to the host).
-using System;
-
+// Part of the plain stand-in of the Unity engine: UnityEngine.SceneManagement (the host loads the one scene).
 namespace UnityEngine.SceneManagement;
 
-/// <summary>The scripts name the namespace; one scene is all there is, so loading only prints.</summary>
-public static class SceneManager
-{
-    public static void LoadScene(string sceneName) => Console.WriteLine("LoadScene: " + sceneName);
-}
+/// <summary>The scripts name the namespace and call nothing in it.</summary>
+public static class SceneManager { }

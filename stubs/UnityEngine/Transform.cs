@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine;
 
-public enum Space { World, Self }
-
 /// <summary>World placement is the parents' placement composed with the local one (position, rotation, scale).</summary>
 public class Transform : Component, IEnumerable
 {
@@ -16,11 +14,10 @@ public class Transform : Component, IEnumerable
     internal Quaternion lr = Quaternion.identity;
     internal Transform() { }
 
-    public Transform parent { get => p; set => SetParent(value, true); }
+    public Transform parent => p;
     public void SetParent(Transform parent) => SetParent(parent, true);
     public void SetParent(Transform parent, bool worldPositionStays)
     {
-        for (var t = parent; t != null; t = t.p) if (t == this) { Debug.LogError("SetParent: a transform can't be its own ancestor"); return; }
         Vector3 wp = position, wsc = lossyScale; Quaternion wr = rotation;
         bool was = go.activeInHierarchy;
         p?.kids.Remove(this);
@@ -38,7 +35,6 @@ public class Transform : Component, IEnumerable
         var t = this;
         foreach (var part in path.Split('/'))
         {
-            if (part.Length == 0) continue;
             t = t.kids.Find(k => k.name == part);
             if (t == null) return null;
         }
@@ -46,60 +42,39 @@ public class Transform : Component, IEnumerable
     }
 
     public Vector3 localPosition { get => lp; set => lp = value; }
-    public Quaternion localRotation { get => lr; set => lr = value.normalized; }
     public Vector3 localScale { get => ls; set => ls = value; }
-    public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
     public Vector3 position { get => p == null ? lp : p.TransformPoint(lp); set => lp = p == null ? value : p.InverseTransformPoint(value); }
     public Quaternion rotation { get => p == null ? lr : p.rotation * lr; set => lr = (p == null ? value : Quaternion.Inverse(p.rotation) * value).normalized; }
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
-    public Vector3 right => rotation * Vector3.right;
-    public Vector3 up => rotation * Vector3.up;
-    public Vector3 forward => rotation * Vector3.forward;
 
     static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
     public Vector3 TransformPoint(Vector3 v) => position + rotation * Vector3.Scale(lossyScale, v);
     public Vector3 InverseTransformPoint(Vector3 v) => Div(Quaternion.Inverse(rotation) * (v - position), lossyScale);
 
-    public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-    {
-        var q = Quaternion.Euler(eulers);
-        if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
-    }
-    public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-    public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-    {
-        if (relativeTo == Space.Self) localRotation = lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-    }
+    /// <summary>About the axis in local space.</summary>
+    public void Rotate(Vector3 axis, float angle) => lr = (lr * Quaternion.AngleAxis(angle, axis)).normalized;
 }
 
 /// <summary>
-/// anchoredPosition is the local position's x and y; the rect's size is the parent rect's size times the anchor
-/// span plus sizeDelta, placed around the pivot.
+/// Anchors and pivot at the centre: anchoredPosition is the local position's x and y, and the rect is sizeDelta
+/// around it.
 /// </summary>
 public sealed class RectTransform : Transform
 {
-    public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100, 100);
+    public Vector2 sizeDelta = new Vector2(100, 100);
     internal RectTransform() { }
     public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
-    public Rect rect
-    {
-        get
-        {
-            var ps = p is RectTransform pr ? pr.rect.size : Vector2.zero;
-            var size = Vector2.Scale(ps, anchorMax - anchorMin) + sizeDelta;
-            return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-        }
-    }
+    public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     public Vector2 offsetMin
     {
-        get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-        set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
+        get => anchoredPosition - sizeDelta * 0.5f;
+        set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += d * 0.5f; }
     }
     public Vector2 offsetMax
     {
-        get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-        set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
+        get => anchoredPosition + sizeDelta * 0.5f;
+        set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += d * 0.5f; }
     }
 }
 

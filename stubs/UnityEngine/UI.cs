@@ -7,11 +7,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI;
 
-public class VertexHelper : IDisposable
+public class VertexHelper
 {
-    public int currentVertCount { get; private set; }
-    public void Clear() => currentVertCount = 0;
-    public void Dispose() { }
+    public void Clear() { }
 }
 
 [RequireComponent(typeof(RectTransform))]
@@ -23,98 +21,60 @@ public class Graphic : UIBehaviour
     /// <summary>Not called by the stand-in (nothing is drawn).</summary>
     protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
 }
-public class MaskableGraphic : Graphic { public bool maskable = true; }
-
-public class Text : MaskableGraphic
+public class Text : Graphic
 {
     string t = "";
     public virtual string text { get => t; set => t = value ?? ""; }
     public Font font;
     public FontStyle fontStyle;
-    public int fontSize = 14;
 }
-public class Image : MaskableGraphic
-{
-    public enum Type { Simple, Sliced, Tiled, Filled }
-    float fill = 1;
-    public Sprite sprite;
-    public Type type;
-    public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-}
-public class RawImage : MaskableGraphic { public Texture texture; }
+public class Image : Graphic { public Sprite sprite; }
+public class RawImage : Graphic { }
 
 public class Selectable : UIBehaviour
 {
-    bool inter = true;
-    public Graphic targetGraphic;
-    public bool interactable { get => inter; set => inter = value; }
-    public virtual bool IsInteractable() => inter;
+    public bool interactable { get; set; } = true;
 }
 
-/// <summary>A tap (pointer click) on an active, interactable button invokes onClick.</summary>
-public class Button : Selectable, IPointerClickHandler
-{
-    [Serializable] public class ButtonClickedEvent : UnityEvent { }
-    public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
-}
+/// <summary>The host calls the scene's button methods itself (its click command), so a button holds only its state.</summary>
+public class Button : Selectable { }
 
 /// <summary>
 /// isOn raises onValueChanged only on a change. Turning one on in a group first turns the group's other active
-/// toggles off (each raising onValueChanged(false)); a group that doesn't allow switching off keeps one on.
+/// toggles off (each raising onValueChanged(false)); turning off a group's only toggle that is on leaves it on.
 /// </summary>
-public class Toggle : Selectable, IPointerClickHandler
+public class Toggle : Selectable
 {
     [Serializable] public class ToggleEvent : UnityEvent<bool> { }
     public ToggleEvent onValueChanged = new ToggleEvent();
-    public Graphic graphic;
     bool isOnValue;
     ToggleGroup groupValue;
-    public bool isOn { get => isOnValue; set => Set(value, true); }
-    public void SetIsOnWithoutNotify(bool value) => Set(value, false);
-    public ToggleGroup group
+    public bool isOn
     {
-        get => groupValue;
+        get => isOnValue;
         set
         {
-            groupValue?.UnregisterToggle(this);
-            groupValue = value;
-            if (value == null) return;
-            value.RegisterToggle(this);
-            if (isOnValue && IsActive()) value.NotifyToggleOn(this);
+            if (isOnValue == value) return;
+            isOnValue = value;
+            if (groupValue != null && IsActive() && (isOnValue || !groupValue.AnyTogglesOn()))
+            {
+                isOnValue = true;
+                groupValue.NotifyToggleOn(this);
+            }
+            onValueChanged.Invoke(isOnValue);
         }
     }
-    void Set(bool value, bool notify)
-    {
-        if (isOnValue == value) return;
-        isOnValue = value;
-        if (groupValue != null && IsActive() && (isOnValue || (!groupValue.AnyTogglesOn() && !groupValue.allowSwitchOff)))
-        {
-            isOnValue = true;
-            groupValue.NotifyToggleOn(this, notify);
-        }
-        if (notify) onValueChanged.Invoke(isOnValue);
-    }
-    public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+    /// <summary>Set once, while the toggle is off.</summary>
+    public ToggleGroup group { get => groupValue; set { groupValue = value; value.toggles.Add(this); } }
 }
 
 public class ToggleGroup : UIBehaviour
 {
-    public bool allowSwitchOff;
     internal List<Toggle> toggles = new List<Toggle>();
-    public void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
-    public void UnregisterToggle(Toggle toggle) => toggles.Remove(toggle);
-    public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+    public void NotifyToggleOn(Toggle toggle)
     {
-        foreach (var t in toggles.ToArray())
-            if (t != toggle && t.IsActive()) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
+        foreach (var t in toggles.ToArray()) if (t != toggle && t.IsActive()) t.isOn = false;
     }
     public bool AnyTogglesOn() => toggles.Any(t => t.isOn && t.IsActive());
     public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn && t.IsActive());
-    public void SetAllTogglesOff(bool sendCallback = true)
-    {
-        bool old = allowSwitchOff; allowSwitchOff = true;
-        foreach (var t in toggles.ToArray()) if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-        allowSwitchOff = old;
-    }
 }
