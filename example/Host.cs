@@ -85,15 +85,28 @@ public static class Host
         }
     }
 
+    /// <summary>What only a paid purchase reaches (IAPManager.ProcessPurchase and the grants its paid answer calls), and the debug grant.</summary>
+    static readonly string[] PaidOnly = { "IAPManager.ProcessPurchase", "GameManager.StarterPackPurchased", "GameManager.NoAdsPurchased",
+        "GameManager.SetPurchasedCoins", "GameManager.CheckCoinsPurchased", "ShopManager.FinishBuyUSD", "ShopManager.GetWeaponsPack",
+        "GoldenShopControl.SetCoins1", "GoldenShopControl.SetCoins2", "GoldenShopControl.SetCoins3", "GoldenShopControl.SetCoins4",
+        "GoldenShopControl.SetWeaponsPack1", "GoldenShopControl.SetWeaponsPack2", "GoldenShopControl.SetWeaponsPack3",
+        "GoldenShopControl.SetWeaponsPack4", "GoldenShopControl.SetWeaponsPack5", "GoldenShopControl.SetWeaponsPack6", "GuiManager.DebugNoAds" };
+
     static void Click(string target, string arg)
     {
         var parts = target.Split('.');
+        if (PaidOnly.Contains(target))
+        {
+            Console.WriteLine(target + " comes from a paid purchase only");
+            return;
+        }
         var component = Engine.Objects.SelectMany(g => g.GetComponents<Component>()).First(c => c.GetType().Name == parts[0]);
         object value = arg;
         if (int.TryParse(arg, out var number)) value = number;
         else if (bool.TryParse(arg, out var flag)) value = flag;
-        if (!Engine.Call(component, parts[1], arg == null ? new object[0] : new[] { value }))
-            Console.WriteLine("no method " + target);
+        var args = arg == null ? new object[0] : new[] { value };
+        if (!component.GetType().GetMethods().Any(m => m.Name == parts[1] && m.GetParameters().Length == args.Length) || !Engine.Call(component, parts[1], args))
+            Console.WriteLine("no public method " + target);
     }
 
     static void Hit(GameObject target, string part)

@@ -152,8 +152,9 @@ public class AchivmentsManager : MonoBehaviour {
     /// </summary>
     public void InitAchivments()
     {
-        // Re-run after every reward round and after a social button, so Open achievements are
-        // queued into notRewarded again each time this runs.
+        // Re-run after every reward round and after a social button: notRewarded is rebuilt from
+        // the Open achievements each time this runs.
+        notRewarded.Clear();
         for (int i = 0; i < achivmentsData.Length; i++)
         {
             Achivment achivment = achivmentsData[i];

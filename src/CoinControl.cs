@@ -68,6 +68,11 @@ public class CoinControl : MonoBehaviour {
 		}
 	}
 
+	// A taken coin flies until MoveToTarget pays it; its holder leaves it to RemoveCoin.
+	public bool IsFlying () {
+		return taken && gameObject.activeInHierarchy;
+	}
+
 	IEnumerator MoveToTarget () {
 		float time = Time.time;
 		Vector3 start = thisTransform.position;

@@ -69,8 +69,10 @@ public class DroneControl : MonoBehaviour
     {
         isFlying = false;
         thisTransform.position = startPos;
+        // A taken coin finishes its flight and hides itself through RemoveCoin.
         foreach (var coin in coins)
-            coin.gameObject.SetActive(false);
+            if (!coin.GetComponent<CoinControl>().IsFlying())
+                coin.gameObject.SetActive(false);
     }
 
     public void RemoveCoin(ref Transform coin)

@@ -121,6 +121,7 @@ public class GachaControl : MonoBehaviour
                 gachaButtonAnim.SetTrigger("idle");
                 isAlarmed = false;
             }
+            if(timeGacha != null)StopCoroutine(timeGacha);
             timeGacha = StartCoroutine(TimeGacha());
         }
     }

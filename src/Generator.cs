@@ -35,6 +35,8 @@ public class Generator : MonoBehaviour
 
     // The logs in row order; the first is the one the knife last landed on.
     private List<Transform> endlessPool = new List<Transform>();
+    // The state a recycled log gave to its coin while that coin was still flying.
+    private Dictionary<Transform, bool> flyingCoins = new Dictionary<Transform, bool>();
     private Transform endlessThrustedPlatform;
     private float? prevPos;
     private int genCount;
@@ -116,6 +118,12 @@ public class Generator : MonoBehaviour
 
     private void SetCoin(Transform coin, bool value)
     {
+        // A taken coin on a recycled log finishes its flight; RemoveCoin then gives it the new state.
+        if (coin.GetComponent<CoinControl>().IsFlying())
+        {
+            flyingCoins[coin] = value;
+            return;
+        }
         coin.localPosition = coinOffset;
         coin.gameObject.SetActive(value);
     }
@@ -152,6 +160,12 @@ public class Generator : MonoBehaviour
     public void RemoveCoin(ref Transform coin)
     {
         coin.gameObject.SetActive(false);
+        bool value;
+        if (flyingCoins.TryGetValue(coin, out value))
+        {
+            flyingCoins.Remove(coin);
+            SetCoin(coin, value);
+        }
     }
 
     public void EndlessTVInit(bool value)

@@ -45,6 +45,11 @@ public class GoldenShopControl : MonoBehaviour
         pack4.text = iapManager.GetLocalizedPrice(Purchase.WeaponsPack4, true);
         pack5.text = iapManager.GetLocalizedPrice(Purchase.WeaponsPack5, true);
         pack6.text = iapManager.GetLocalizedPrice(Purchase.WeaponsPack6, true);
+        noAds.text = iapManager.GetLocalizedPrice(Purchase.NoAds, true);
+        coins1.text = iapManager.GetLocalizedPrice(Purchase.Coins1, true);
+        coins2.text = iapManager.GetLocalizedPrice(Purchase.Coins2, true);
+        coins3.text = iapManager.GetLocalizedPrice(Purchase.Coins3, true);
+        coins4.text = iapManager.GetLocalizedPrice(Purchase.Coins4, true);
     }
 
     void InitShop()

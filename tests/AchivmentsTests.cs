@@ -62,6 +62,19 @@ public class AchivmentsTests
     }
 
     [Fact]
+    public void LeavingTheScreenMidQueueQueuesEachRewardOnce()
+    {
+        Play.Start();
+        Play.Game.playerData.swipeTutor = Play.Game.playerData.newModsTutor = false;
+        Play.Do("click GuiManager.ButtonRate", "click GuiManager.ButtonTwitter", "click GuiManager.ButtonAchivments", "key escape",
+            "click GuiManager.ButtonAchivments");
+        Reward();
+        Reward();
+        Assert.False(PopUpShown);
+        Assert.Equal(300, Play.Game.Coins);
+    }
+
+    [Fact]
     public void RewardsComeOneAPopUpInDataOrder()
     {
         Play.Start();

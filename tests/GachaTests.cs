@@ -59,6 +59,19 @@ public class GachaTests
     }
 
     [Fact]
+    public void ScreenChangesDuringTheCountdownLeaveOneCounterAndPlayStillNotices()
+    {
+        Play.Start();
+        Play.FirstRun();
+        LastSpin = DateTime.UtcNow.AddHours(-1);
+        Play.Do("click GuiManager.ButtonHome", "click GuiManager.ButtonWeapons", "click GuiManager.ButtonCloseWeapons", "click GuiManager.ButtonPlay");
+        // The poll saw the chest counting, so it looks again 5 s later.
+        LastSpin = DateTime.UtcNow.AddHours(-4);
+        Play.Do("wait 10.2");
+        Assert.True(Active("gachaGameplayNotify"));
+    }
+
+    [Fact]
     public void FifthOpenGivesANewSelectedKnifeAndTheRulesSetTheChances()
     {
         Play.Start();

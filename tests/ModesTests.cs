@@ -52,6 +52,24 @@ public class ModesTests
     }
 
     [Fact]
+    public void ACoinTakenInFlightIsPaidWhenItsHolderHidesItsPlace()
+    {
+        // Endless: the landing moves the coin's log to the front while the coin flies; the log's new coin comes after.
+        var save = Ready(1);
+        Play.Do(Play.Throw, "wait 0.5", "hit Coin", "wait 0.2", "hit Log4", "wait 1.2");
+        Assert.Equal((105, true), (Play.Game.Coins, Go("Log3").transform.Find("Coin").gameObject.activeSelf));
+        Land("Log3");
+        Play.Do(Play.Throw, "wait 0.5", "hit GoldenBag", "wait 0.2", "hit Log6", "wait 1.2");
+        Assert.Equal((155, false), (Play.Game.Coins, Go("Log5").transform.Find("GoldenBag").gameObject.activeSelf));
+
+        // Trees: the drone lands while its coin flies.
+        Ready(2, save);
+        var coins = Play.Game.Coins;
+        Play.Do(Play.Throw, "wait 4.6", "hit DroneCoin1", "wait 1");
+        Assert.Equal(coins + 5, Play.Game.Coins);
+    }
+
+    [Fact]
     public void TreesPaysARoundedHeightAboveTheSessionBestAndTheDroneCoins()
     {
         Play.Start();

@@ -1,5 +1,5 @@
-// Stands in for the ad network wrapper: a rewarded video is always loaded and showing it gives the reward at once;
-// interstitials, skippable videos and the banner only print.
+// Stands in for the ad network wrapper: a video is loaded only while the internet is reachable, and showing a rewarded
+// video gives the reward at once; interstitials, skippable videos and the banner only print.
 using System;
 using UnityEngine;
 
@@ -15,7 +15,7 @@ public class AdsManager : MonoBehaviour
 
     public bool IsSkipableVideoLoaded()
     {
-        return true;
+        return Application.internetReachability != NetworkReachability.NotReachable;
     }
 
     public void ShowSkipableVideo()
@@ -25,7 +25,7 @@ public class AdsManager : MonoBehaviour
 
     public bool IsRewardedVideoLoaded()
     {
-        return true;
+        return Application.internetReachability != NetworkReachability.NotReachable;
     }
 
     public void ShowRewardVideo(Action callback)
