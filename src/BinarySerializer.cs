@@ -8,12 +8,15 @@ using UnityEngine;
 public class BinarySerializer : ISerializer {
 
     public void SerializeToResources<T>(string fileName, T data) {
-        string fullPath = string.Format("{0}/{1}/{2}", Application.dataPath, "Resources", fileName);
+        // .bytes is imported as a TextAsset, which DeserializeFromResources loads.
+        string fullPath = string.Format("{0}/{1}/{2}.bytes", Application.dataPath, "Resources", fileName);
         this.Serialize<T>(fullPath, data);
     }
 
     public void Serialize<T>(string fullFilePath, T data) {
-        fullFilePath += ".save";
+        if (!Path.HasExtension(fullFilePath)) {
+            fullFilePath += ".save";
+        }
         PathExists(fullFilePath);
 
         string backUpFilePath = fullFilePath + ".bac";

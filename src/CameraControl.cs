@@ -87,6 +87,18 @@ public class CameraControl : MonoBehaviour {
         RecalcAspectRatio();
     }
 
+    private void OnDestroy() {
+
+        EventManager.onMenu -= ResetCamera;
+        EventManager.onFirstGeneration -= SetSpawnPos;
+        EventManager.onKnifeThrusted -= CameraAction;
+        EventManager.onKnifeSpawned -= CameraAction;
+        EventManager.onKnifeSwiped -= CameraLook;
+        EventManager.onGameOver -= GameOver;
+        EventManager.onRestart -= Restart;
+        EventManager.onKnifeRevive -= Revive;
+    }
+
     //--------------------------EVENTS HOTPATCH--------------------------//
 
     private void CameraAction(Vector3 pos, bool newTrust) {
@@ -100,8 +112,8 @@ public class CameraControl : MonoBehaviour {
 
     private void CameraAction(Vector3 pos) {
         
-        if (moovingTransform.position.y == pos.y + offsetY ||
-            moovingTransform.position.x == pos.x + offsetX) {
+        if ((generator.mode != GameMode.Endless && moovingTransform.position.y == pos.y + offsetY) ||
+            (generator.mode != GameMode.Trees && moovingTransform.position.x == pos.x + offsetX)) {
             return;
         }
 
@@ -197,6 +209,7 @@ public class CameraControl : MonoBehaviour {
 
         buttonMoveCoroutine = null;
         movingRotateLeftCoroutine = null;
+        moveXCoroutine = null;
     }
 
     public void SetParametrs(bool reset = true) {
@@ -326,7 +339,7 @@ public class CameraControl : MonoBehaviour {
 
     public void ButtonMoveDown() {
 
-        if (moveXCoroutine != null) {
+        if (moveXCoroutine != null || movingRotateLeftCoroutine != null) {
             return;
         }
 
@@ -341,7 +354,7 @@ public class CameraControl : MonoBehaviour {
 
     public void ButtonMoveUp() {
 
-        if (moveXCoroutine != null) {
+        if (moveXCoroutine != null || movingRotateLeftCoroutine != null) {
             return;
         }
 
@@ -363,7 +376,7 @@ public class CameraControl : MonoBehaviour {
 
         while (Time.time - time <= curveButtonMoveLenght) {
 
-            float newX = Mathf.Lerp(oldX, targetX, curve.Evaluate(Time.time - time));
+            float newX = Mathf.Lerp(oldX, targetX, curveButtonMove.Evaluate(Time.time - time));
 
             moovingTransform.position = new Vector3(newX,
                                               moovingTransform.position.y,
@@ -437,6 +450,7 @@ public class CameraControl : MonoBehaviour {
             if (gameManager.GetKnifePositionX() > targetX) {
 
                 yield return movingRotateLeftCoroutine = StartCoroutine(MovingRotateLeft());
+                movingRotateLeftCoroutine = null;
                 StopCoroutine(cameraKnifeLook);
             }
 

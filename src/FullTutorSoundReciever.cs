@@ -10,9 +10,12 @@ public class FullTutorSoundReciever : MonoBehaviour {
     void Awake()
     {
         sc = FindObjectOfType<SoundController>();
-        // Subscribed in Awake and never removed, so the handler stays registered after this object
-        // is destroyed.
         EventManager.onFullTutorFinished += StartMainTheme;
+    }
+
+    void OnDestroy()
+    {
+        EventManager.onFullTutorFinished -= StartMainTheme;
     }
 
     private void OnEnable()

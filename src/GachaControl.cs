@@ -378,12 +378,13 @@ public class GachaControl : MonoBehaviour
 
             int j = 1;
             // Rerolls while the weapon is already owned, up to weaponsCount tries in total; if
-            // every try hits an owned weapon, the prize switches to the full coin set instead.
+            // every try, the last one included, hits an owned weapon, the prize switches to the
+            // full coin set instead.
             while (shopManager.Exists(index) && (j < weaponsCount))
             {
                 index = UnityEngine.Random.Range(0, weaponsCount);
                 j++;
-                if (j == weaponsCount)
+                if (j == weaponsCount && shopManager.Exists(index))
                 {
                     // Turns the reward into coins.Length piles; gachaWeaponsCount was already
                     // incremented in GetStuff.

@@ -256,7 +256,7 @@ public class GameManager : MonoBehaviour
         EventManager.onKnifeThrusted += KnifeThrusted;
         EventManager.onContinueTarget += CalcTargetStats;
         EventManager.onKnifeSwiped += OnKnifeSwiped;
-        EventManager.onFullTutorFinished += () => { Tutor(); };
+        EventManager.onFullTutorFinished += Tutor;
         EventManager.onKnifeRevive += Revive;
 
         gameState = GameState.Menu;
@@ -1537,8 +1537,9 @@ public class GameManager : MonoBehaviour
                 break;
         }
 
-        // The hint is removed on the next swipe. The handler unsubscribes itself only once all
-        // four mode flags are clear.
+        // The hint is removed on the next swipe. The handler is subscribed once, and unsubscribes
+        // itself only once all four mode flags are clear.
+        EventManager.onKnifeSwiped -= DisableTutor;
         EventManager.onKnifeSwiped += DisableTutor;
         Tutor();
     }
@@ -1848,6 +1849,27 @@ public class GameManager : MonoBehaviour
 
     private void OnApplicationQuit()
     {
+    }
+
+    private void OnDestroy()
+    {
+        EventManager.onGamePlay -= GameStart;
+        EventManager.onSetWeapon -= SetWeapon;
+        EventManager.onGameOver -= OnGameOverCollider;
+        EventManager.onRestart -= Restart;
+        EventManager.onMenu -= Menu;
+
+        EventManager.onKnifeTurned -= TurnKnife;
+        EventManager.onChangeWeapon -= ChangeWeapon;
+        EventManager.onFirstGeneration -= PrepareWeapon;
+        EventManager.onSwitchMode -= SwitchMode;
+        EventManager.onKnifeTarget -= KnifeTarget;
+        EventManager.onKnifeThrusted -= KnifeThrusted;
+        EventManager.onContinueTarget -= CalcTargetStats;
+        EventManager.onKnifeSwiped -= OnKnifeSwiped;
+        EventManager.onFullTutorFinished -= Tutor;
+        EventManager.onKnifeRevive -= Revive;
+        EventManager.onKnifeSwiped -= DisableTutor;
     }
 
     private void OnApplicationPause(bool pause)

@@ -55,6 +55,14 @@ public class Generator : MonoBehaviour
         EventManager.onNewThrust += NewThrust;
     }
 
+    private void OnDestroy()
+    {
+        EventManager.onSwitchMode -= SwitchMode;
+        EventManager.onRestart -= Restart;
+        EventManager.onContinueTarget -= GenerateStart;
+        EventManager.onNewThrust -= NewThrust;
+    }
+
     public void GenerateStart()
     {
         meditationLevel.SetActive(mode == GameMode.Meditation);

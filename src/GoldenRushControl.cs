@@ -10,8 +10,12 @@ public class GoldenRushControl : MonoBehaviour {
     void Awake()
     {
         anim = GetComponent<Animator>();
-        // The handler is subscribed without a matching unsubscribe in this class.
         EventManager.onSwitchMode += OnSwitchMode;
+    }
+
+    void OnDestroy()
+    {
+        EventManager.onSwitchMode -= OnSwitchMode;
     }
 
     void OnSwitchMode(bool flag)

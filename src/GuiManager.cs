@@ -1119,6 +1119,10 @@ public class GuiManager : MonoBehaviour {
         if (value)
         {
             comboTimerAnim.SetTrigger("enter");
+            if (comboTimer != null)
+            {
+                StopCoroutine(comboTimer);
+            }
             comboTimer = StartCoroutine(ComboTimerOn());
         }
         else

@@ -126,7 +126,8 @@ public class ShopManager : MonoBehaviour
 		var num = 0;
 		for (var j = 0; j < shopData.Length; j++)
 		{
-			if (shopData[j].priceType == PriceType.Ads)
+			// An Ads item added to the asset since the save keeps the asset's price.
+			if (shopData[j].priceType == PriceType.Ads && num < weaponsAdsPrice.Count)
 			{
 				shopData[j].price = weaponsAdsPrice[num];
 				num++;
@@ -147,6 +148,13 @@ public class ShopManager : MonoBehaviour
 		// asset length.
 		if (weaponStates.Count > 1)
 		{
+			// Items added to the asset since the save get their entries here.
+			while (weaponStates.Count < shopData.Length)
+			{
+				weaponStates.Add(ItemState.Closed);
+				weaponsNovelty.Add(false);
+				weaponsSale.Add(false);
+			}
 			for (var i = 0; i < shopData.Length; i++)
 			{
 				weaponStates[i] = shopData[i].state;
@@ -175,6 +183,10 @@ public class ShopManager : MonoBehaviour
 			{
 				if (shopData[k].priceType == PriceType.Ads)
 				{
+					if (num == weaponsAdsPrice.Count)
+					{
+						weaponsAdsPrice.Add(0);
+					}
 					weaponsAdsPrice[num] = shopData[k].price;
 					num++;
 				}

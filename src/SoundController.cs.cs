@@ -14,26 +14,37 @@ public class SoundController : MonoBehaviour
     private int? mainThemeLink;
     private int? ambienceLink;
     private int? goldenRushThemeLink;
+    private EventManager.OnThrustEvent knifeThrusted;
+    private EventManager.OnWeaponEvent changeWeapon;
 
     private void Awake()
     {
         EventManager.onMenu += DisableAmbientSound;
         EventManager.onKnifeSwiped += KnifeSwipedSound;
-        // The lambdas used for subscriptions can never be unsubscribed, and no handler added here
-        // is removed in the code shown.
-        EventManager.onKnifeThrusted += (Vector3 pos, bool newThrust) =>
+        // The lambdas are kept so that OnDestroy can remove every handler added here.
+        EventManager.onKnifeThrusted += knifeThrusted = (Vector3 pos, bool newThrust) =>
         {
             KnifeThrustedSound();
         };
         EventManager.onKnifeTarget += KnifeTargetSound;
 
         EventManager.onGameOver += KnifeFailSound;
-        EventManager.onChangeWeapon += (int index, CoinsRatio ratio) =>
+        EventManager.onChangeWeapon += changeWeapon = (int index, CoinsRatio ratio) =>
         {
             ChangeWeapon(index);
         };
 
         gameManager = FindObjectOfType<GameManager>();
+    }
+
+    private void OnDestroy()
+    {
+        EventManager.onMenu -= DisableAmbientSound;
+        EventManager.onKnifeSwiped -= KnifeSwipedSound;
+        EventManager.onKnifeThrusted -= knifeThrusted;
+        EventManager.onKnifeTarget -= KnifeTargetSound;
+        EventManager.onGameOver -= KnifeFailSound;
+        EventManager.onChangeWeapon -= changeWeapon;
     }
 
     private void Start()

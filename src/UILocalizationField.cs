@@ -40,11 +40,15 @@ public class UILocalizationField : MonoBehaviour
     {
         mText = GetComponent<Text>();
         
-        // The handler is added on Start and never removed in the code shown, so it is still called
-        // after this component is destroyed.
+        // The handler is added on Start and removed in OnDestroy.
         LocalizationManager.onChangeLanguage += Localize;
 
         // The "KEY" row holds the language names, so this is the current language's font.
         Localize(LocalizationManager.Instance.GetFont(LocalizationManager.Instance.GetTextByKey("KEY")));
+    }
+
+    void OnDestroy()
+    {
+        LocalizationManager.onChangeLanguage -= Localize;
     }
 }

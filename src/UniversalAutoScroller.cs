@@ -45,6 +45,8 @@ public class UniversalAutoScroller : MonoBehaviour, IDragHandler, IEndDragHandle
 
     private void OnEnable()
     {
+        // A snap stopped by the disable never cleared its handle.
+        scrollCoroutine = null;
         Init();
     }
 

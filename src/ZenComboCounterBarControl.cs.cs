@@ -16,9 +16,8 @@ public class ZenComboCounterBarControl : MonoBehaviour
         anim = GetComponent<Animator>();
 
         int barsCount = barsParent.childCount;
-        // Children are only read as Transform, so the RectTransform array type adds no requirement
-        // beyond that.
-        bars = new RectTransform[barsCount];
+        // Children are only read as Transform, so any child works.
+        bars = new Transform[barsCount];
         for (int i = 0; i < barsCount; i++)
         {
             bars[i] = barsParent.GetChild(i);

@@ -82,8 +82,12 @@ public class ZenComboCounterControl : MonoBehaviour
 
         // Overflow from the previous bar is rescaled into the next bar's fill rate. For example,
         // with iPerThrustBar1 = 0.5 and iPerThrustBar2 = 0.25, an overflow of 0.2 from bar 1 adds
-        // 0.1 to bar 2, the same number of thrusts' worth.
-        addValue *= addMod1 / addMod2;
+        // 0.1 to bar 2, the same number of thrusts' worth. A thrust's own gain on the active bar
+        // (barIndex == currentBar) is already at that bar's rate.
+        if (barIndex > currentBar)
+        {
+            addValue *= addMod1 / addMod2;
+        }
 
         float scaleValue = curBar.localScale.x;
         scaleValue += addValue;

@@ -69,9 +69,12 @@ public class fgCSVReader
                         current_line.Add(builder.ToString());
                         builder.Length = 0;
 
-                        // A comma that is the last character also ends the row.
+                        // A comma that is the last character also ends the row, after an empty
+                        // last field.
                         if (c == '\n' || index == content_length)
                         {
+                            if (c == ',')
+                                current_line.Add(string.Empty);
                             line_reader(line_counter++, current_line);
                             current_line.Clear();
                         }

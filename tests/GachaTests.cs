@@ -127,6 +127,30 @@ public class GachaTests
     }
 
     [Fact]
+    public void TheLastRerollCanWinTheOneKnifeNotOwned()
+    {
+        Play.Start();
+        Play.FirstRun();
+        Play.Do("click GuiManager.ButtonHome");
+        // A seed whose draws meet the knife left closed only at the last of the tries.
+        int n = Scene.WeaponsCount, seed = 0;
+        int[] draws;
+        do
+        {
+            UnityEngine.Random.InitState(++seed);
+            draws = Enumerable.Range(0, n).Select(_ => UnityEngine.Random.Range(0, n)).ToArray();
+        } while (draws[n - 1] == 0 || draws.Take(n - 1).Contains(draws[n - 1]));
+        var items = (ShopItems)Scene.Get(UnityEngine.Object.FindObjectOfType<ShopManager>(), "shopData");
+        for (int i = 0; i < items.Length; i++)
+            if (items[i].state == ItemState.Closed && i != draws[n - 1]) items[i].state = ItemState.Open;
+        Play.Game.playerData.gachaOpenCount = 4;
+        Play.Do("click GachaControl.ButtonGacha", "wait 1.6", "click GachaControl.ButtonTapGacha");
+        UnityEngine.Random.InitState(seed);
+        Play.Do("click GachaControl.ButtonTapGacha");
+        Assert.Equal((1, true), (Stuff, items[draws[n - 1]].state != ItemState.Closed));
+    }
+
+    [Fact]
     public void CountdownShowsHoursMinutesThenMinutesSeconds()
     {
         Play.Start();

@@ -70,6 +70,35 @@ public class ModesTests
     }
 
     [Fact]
+    public void EndlessMoveButtonsMeetTheCameraLookAndTheMenuAndTheCameraStillFollows()
+    {
+        Ready(1);
+        float X() => Go("CameraRig").transform.position.x;
+        const string Long = "swipe 300 500 1000 1400", Down = "click GuiManager.ButtonEndlessMove true";
+        // Down while the knife passes the look point, up later: the camera comes back and follows the landing.
+        Play.Do(Long, "wait 0.3", Down, "wait 1.5", "click GuiManager.ButtonEndlessMove false", "wait 1");
+        Assert.InRange(X(), 20f, 25f);
+        Play.Do("hit Log2 blade", "wait 1.2");
+        Assert.Equal(45f, X());
+        // Down while the camera looks ahead.
+        Play.Do(Long, "wait 0.75", Down, "wait 1", "hit Log3 blade", "wait 1.2");
+        Assert.Equal(70f, X());
+        // The menu in the middle of a follow.
+        Play.Do(Play.Throw, "wait 0.5", "hit Log4 blade", "wait 0.1", "click GuiManager.ButtonHome", "click GuiManager.ButtonPlay", Down, "wait 1");
+        Assert.Equal(145f, X());
+    }
+
+    [Fact]
+    public void EachIdleHintAfterASwipeIsClearedByOneHandler()
+    {
+        // Endless keeps its hint flag, so each idle in Meditation raises the hint again.
+        Ready(0);
+        for (int i = 0; i < 2; i++) Play.Do(Play.Throw, "wait 0.5", "hit Stump blade", "wait 10.2");
+        var swiped = (System.Delegate)typeof(EventManager).GetField("onKnifeSwiped", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.Equal((true, 1), (Data.mediationTutor, swiped.GetInvocationList().Count(d => d.Method.Name == "DisableTutor")));
+    }
+
+    [Fact]
     public void TreesPaysARoundedHeightAboveTheSessionBestAndTheDroneCoins()
     {
         Play.Start();

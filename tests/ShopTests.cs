@@ -121,6 +121,16 @@ public class ShopTests
         Assert.True(Shown("playButton"));
         Assert.Equal(100, Play.Game.Coins);
         Assert.Equal("Knife4", Weapon);
+
+        // Knives added to the asset since the save: they keep the asset's values, and the next save stores them all.
+        data = Play.Game.playerData;
+        foreach (var list in new System.Collections.IList[] { data.weaponStates, data.weaponsNovelty, data.weaponsSale, data.weaponsAdsPrice })
+            while (list.Count > 10 || list.Count > 1 && list == data.weaponsAdsPrice) list.RemoveAt(list.Count - 1);
+        Play.Game.SavePlayerData();
+        Start(save);
+        Assert.Equal(("5", ItemState.Selected), (Items[12].priceText.text, Items[3].state));
+        Play.Do("click GuiManager.ButtonWeapons", "toggle Weapon13", "click ShopManager.WatchAdsButton");
+        Assert.Equal((Items.Length, 4f, 10f), (Play.Game.playerData.weaponStates.Count, Play.Game.playerData.weaponsAdsPrice[1], Play.Game.playerData.weaponsAdsPrice[2]));
     }
 
     [Fact]

@@ -106,7 +106,10 @@ public class SoundsAndWorldTests
         Assert.Equal(2, zen.GetComboRatio());
         Assert.Equal(1f, ((RectTransform)Scene.Get(zen, "bar1")).localScale.x);
         Assert.Equal(0.1f, ((RectTransform)Scene.Get(zen, "bar2")).localScale.x, 4);
-        Play.Do("wait 0.2");
+        // A thrust on the second bar adds that bar's own rate.
+        zen.IncreaseSegment(1);
+        Assert.Equal(0.3f, ((RectTransform)Scene.Get(zen, "bar2")).localScale.x, 4);
+        Play.Do("wait 0.4");
         Assert.Equal(1, zen.GetComboRatio());
     }
 
@@ -133,6 +136,7 @@ public class SoundsAndWorldTests
         Play.Start();
         var scroller = Get<UniversalAutoScroller>();
         var dots = (RectTransform)Scene.Get(scroller, "selectedBarRect");
+        var wait = "wait 0.5";
         void Drag(params float[] xs)
         {
             var e = new PointerEventData(null) { pressPosition = new Vector2(xs[0], 0), position = new Vector2(xs[0], 0) };
@@ -143,7 +147,7 @@ public class SoundsAndWorldTests
                 scroller.OnDrag(e);
             }
             scroller.OnEndDrag(e);
-            Play.Do("wait 0.5");
+            Play.Do(wait);
         }
         bool Selected(int dot) => dots.GetChild(dot).GetComponent<Image>().sprite == (Sprite)Scene.Get(scroller, "selectSprite");
 
@@ -155,5 +159,13 @@ public class SoundsAndWorldTests
         Drag(300, 900, 400);
         Assert.Equal(500, ((RectTransform)Scene.Get(scroller, "contentRect")).anchoredPosition.x);
         Assert.True(Selected(0));
+        // Hidden in the middle of a snap and shown again: the next drag still snaps.
+        wait = "wait 0.1";
+        Drag(800, 400);
+        scroller.gameObject.SetActive(false);
+        scroller.gameObject.SetActive(true);
+        wait = "wait 0.5";
+        Drag(800, 400);
+        Assert.True(Selected(1));
     }
 }
