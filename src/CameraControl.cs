@@ -411,7 +411,7 @@ public class CameraControl : MonoBehaviour {
 
     private IEnumerator CameraKnifeLookZen() {
 
-        float curX = gameManager.GetKnifePositionY();
+        float curY = gameManager.GetKnifePositionY();
         moovindRotateUpCoroutine = null;
         moovindRotateDownCoroutine = null;
 
@@ -437,7 +437,7 @@ public class CameraControl : MonoBehaviour {
                 StopCoroutine(cameraKnifeLook);
             }
 
-            curX = gameManager.GetKnifePositionY();
+            curY = gameManager.GetKnifePositionY();
             yield return null;
         }
     }
