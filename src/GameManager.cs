@@ -451,7 +451,7 @@ public class GameManager : MonoBehaviour
         GC.Collect();
     }
 
-    private void SwitchMode(bool flag)
+    private void SwitchMode(bool next)
     {
         guiManager.ResetTurnCount();
         guiManager.ResetSmile();
