@@ -121,16 +121,16 @@ public class ShopManager : MonoBehaviour
 			return;
 		}
 
-		// Ads prices are stored only for Ads-type items, in asset order, so num walks the saved
+		// Ads prices are stored only for Ads-type items, in asset order, so adsIndex walks the saved
 		// list once per Ads item.
-		var num = 0;
+		var adsIndex = 0;
 		for (var j = 0; j < shopData.Length; j++)
 		{
 			// An Ads item added to the asset since the save keeps the asset's price.
-			if (shopData[j].priceType == PriceType.Ads && num < weaponsAdsPrice.Count)
+			if (shopData[j].priceType == PriceType.Ads && adsIndex < weaponsAdsPrice.Count)
 			{
-				shopData[j].price = weaponsAdsPrice[num];
-				num++;
+				shopData[j].price = weaponsAdsPrice[adsIndex];
+				adsIndex++;
 			}
 		}
 	}
@@ -176,19 +176,19 @@ public class ShopManager : MonoBehaviour
 		}
 
 		var weaponsAdsPrice = gameManager.playerData.weaponsAdsPrice;
-		var num = 0;
+		var adsIndex = 0;
 		if (weaponsAdsPrice.Count > 0)
 		{
 			for (var k = 0; k < shopData.Length; k++)
 			{
 				if (shopData[k].priceType == PriceType.Ads)
 				{
-					if (num == weaponsAdsPrice.Count)
+					if (adsIndex == weaponsAdsPrice.Count)
 					{
 						weaponsAdsPrice.Add(0);
 					}
-					weaponsAdsPrice[num] = shopData[k].price;
-					num++;
+					weaponsAdsPrice[adsIndex] = shopData[k].price;
+					adsIndex++;
 				}
 			}
 		}
@@ -200,7 +200,7 @@ public class ShopManager : MonoBehaviour
 				if (shopData[l].priceType == PriceType.Ads)
 				{
 					weaponsAdsPrice.Add(shopData[l].price);
-					num++;
+					adsIndex++;
 				}
 			}
 		}
@@ -214,19 +214,19 @@ public class ShopManager : MonoBehaviour
 	/// </summary>
 	private void InitGroup(Transform group)
 	{
-		foreach (Transform transform in group)
+		foreach (Transform child in group)
 		{
 			var shopItem = shopData[initIndex];
-			shopItem.stateImage = transform.Find("Background").GetComponent<Image>();
-			shopItem.toggle = transform.GetComponent<Toggle>();
-			shopItem.priceText = transform.Find("Price").GetComponent<Text>();
+			shopItem.stateImage = child.Find("Background").GetComponent<Image>();
+			shopItem.toggle = child.GetComponent<Toggle>();
+			shopItem.priceText = child.Find("Price").GetComponent<Text>();
 			shopItem.priceText.text = $"{shopItem.price}";
-			shopItem.isNewImage = transform.Find("New").GetComponent<Image>();
-			shopItem.isVideoCostImage = transform.Find("Video").GetComponent<Image>();
-			shopItem.isUSDCostImage = transform.Find("USD").GetComponent<Image>();
-			shopItem.saleImage = transform.Find("Sale").GetComponent<Image>();
+			shopItem.isNewImage = child.Find("New").GetComponent<Image>();
+			shopItem.isVideoCostImage = child.Find("Video").GetComponent<Image>();
+			shopItem.isUSDCostImage = child.Find("USD").GetComponent<Image>();
+			shopItem.saleImage = child.Find("Sale").GetComponent<Image>();
 			// Throws a FormatException if the Number label is not an integer.
-			shopItem.number = Convert.ToInt32(transform.Find("Number").GetComponent<Text>().text);
+			shopItem.number = Convert.ToInt32(child.Find("Number").GetComponent<Text>().text);
 			initIndex++;
 		}
 	}
@@ -248,20 +248,15 @@ public class ShopManager : MonoBehaviour
 		var utcNow = DateTime.UtcNow;
 		var lastNewSale = gameManager.playerData.lastNewSale;
 		var nowSale = shopData.GetNowSale();
-		var flag = nowSale == null;
-		var flag2 = utcNow - lastNewSale > saleSpan;
-		if (flag2)
-		{
-			var utcNow2 = DateTime.UtcNow;
-			flag2 = utcNow2 - lastNewSale > saleSpan;
-		}
+		var noSale = nowSale == null;
+		var saleExpired = utcNow - lastNewSale > saleSpan;
 
-		if (!flag && !flag2)
+		if (!noSale && !saleExpired)
 		{
 			return;
 		}
 
-		var num = UnityEngine.Random.Range(0, closedInGame.Length);
+		var saleIndex = UnityEngine.Random.Range(0, closedInGame.Length);
 		if (nowSale != null)
 		{
 			nowSale.isNowSale = false;
@@ -270,7 +265,7 @@ public class ShopManager : MonoBehaviour
 			nowSale.priceText.text = $"{nowSale.price}";
 		}
 
-		closedInGame[num].isNowSale = true;
+		closedInGame[saleIndex].isNowSale = true;
 		gameManager.playerData.lastNewSale = utcNow;
 	}
 
@@ -379,10 +374,10 @@ public class ShopManager : MonoBehaviour
 	/// </summary>
 	public void BuyButton()
 	{
-		var num = (float)(curItem.isNowSale ? ((int)(curItem.price - saleRatio * curItem.price)) : ((int)curItem.price));
+		var cost = (float)(curItem.isNowSale ? ((int)(curItem.price - saleRatio * curItem.price)) : ((int)curItem.price));
 		// Clearing the sale flag makes SetNewSale choose a new sale item on the next InitShop.
 		curItem.isNowSale = false;
-		gameManager.SpendMoney((int)num);
+		gameManager.SpendMoney((int)cost);
 		// The previous Selected item goes back to Open so only one stays Selected.
 		var selected = shopData.GetSelected();
 		if (selected != null)
@@ -737,7 +732,7 @@ public class ShopManager : MonoBehaviour
 	/// </summary>
 	public void RecalcAvailable(int coins)
 	{
-		if ((float)coins >= minCost && minCost != 0f)
+		if (coins >= minCost && minCost != 0f)
 		{
 			guiManager.WeaponsButtonAnim(true);
 			StartCoroutine(SignWeaponsWithPause());
@@ -756,17 +751,16 @@ public class ShopManager : MonoBehaviour
 	/// </summary>
 	private void IncreaseText(ref Text text)
 	{
-		var text2 = text.text.Trim();
-		var length = text2.Length;
-		if (length > 1)
+		var trimmed = text.text.Trim();
+		if (trimmed.Length > 1)
 		{
-			text2 += "  ";
+			trimmed += "  ";
 		}
 		else
 		{
 			return;
 		}
 
-		text.text = text2;
+		text.text = trimmed;
 	}
 }
