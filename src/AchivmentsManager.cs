@@ -373,27 +373,27 @@ public class AchivmentsManager : MonoBehaviour {
     //--------------------------------------------------
     public void DescriptionButton()
     {
-        bool b = false;
+        bool linkOpened = false;
 
         if(curAchivment.toggle == rateToggle) { ///Если это рэйт
             guiManager.ButtonRate();
-            b = true;
+            linkOpened = true;
         }
         else if(curAchivment.toggle == fbToggle) { //FaceBook
             guiManager.ButtonFaceBook();
-            b = true;
+            linkOpened = true;
         }
         else if(curAchivment.toggle == twToggle) { //twitter
             guiManager.ButtonTwitter();
-            b = true;
+            linkOpened = true;
         }
         else if(curAchivment.toggle == instToggle) { //instagram
             guiManager.ButtonInstagram();
-            b = true;
+            linkOpened = true;
         }
 
         // Re-initialises only when a social or rate action was triggered.
-        if (b)
+        if (linkOpened)
         {
             InitAchivments();
         }

@@ -77,9 +77,9 @@ public class EventManager {
     }
 
     public static event OnGameEventWhithColliderAndFlag onNewThrust;
-    public static void NewThrust(ref Collider col, bool flag) {
+    public static void NewThrust(ref Collider col, bool newThrust) {
         if (onNewThrust != null) {
-            onNewThrust(ref col, flag);
+            onNewThrust(ref col, newThrust);
         }
     }
 
@@ -91,9 +91,9 @@ public class EventManager {
     }
 
     public static event OnGameEventWhithFlag onSwitchMode;
-    public static void SwitchMode(bool flag) {
+    public static void SwitchMode(bool next) {
         if (onSwitchMode != null) {
-            onSwitchMode(flag);
+            onSwitchMode(next);
         }
     }
 

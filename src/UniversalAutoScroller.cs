@@ -85,8 +85,8 @@ public class UniversalAutoScroller : MonoBehaviour, IDragHandler, IEndDragHandle
         // Only the drag direction matters: dragging right moves back a page, left moves forward,
         // and the step is always one page from savedPosX.
         float x = (eventData.pressPosition.x - eventData.position.x) * ratioScreenX;
-        float num = (x < 0f) ? groupWidth : (-groupWidth);
-        float posit = savedPosX + num;
+        float step = (x < 0f) ? groupWidth : (-groupWidth);
+        float posit = savedPosX + step;
         posit = Mathf.Clamp(posit, -posX, posX);
         // Ignored while a snap is running, or when the target equals the current rounded position,
         // which is at either end.
@@ -129,14 +129,13 @@ public class UniversalAutoScroller : MonoBehaviour, IDragHandler, IEndDragHandle
     /// </summary>
     private void SetSelectedBar(int index)
     {
-        int activeCount = enabledChildCount;
         for (int i = 0; i < selectedBarRect.childCount; i++)
         {
             if (i == index)
             {
                 selectedBarRect.GetChild(i).GetComponent<Image>().sprite = selectSprite;
             }
-            else if (i < activeCount)
+            else if (i < enabledChildCount)
             {
                 selectedBarRect.GetChild(i).GetComponent<Image>().sprite = unselectSprite;
             }
