@@ -43,26 +43,26 @@ public class EndlessPrizeCounterControl : MonoBehaviour {
     {
         // The distance to the golden bug is clamped to the number of bars, so 0 means the prize is
         // reached.
-        int i = generator.GetDistanceToGoldenBug();
-        i = Mathf.Clamp(i, 0, bars.Length);
-        // All bars are hidden first, then the first i are shown again.
+        int count = generator.GetDistanceToGoldenBug();
+        count = Mathf.Clamp(count, 0, bars.Length);
+        // All bars are hidden first, then the first count are shown again.
         DisableEnableBars(bars.Length, false);
 
         if (animated)
         {
             // At the prize the bar is briefly drawn full, then cleared one second later.
-            if (i == 0)
+            if (count == 0)
             {
                 anim.SetTrigger("fullPrize");
                 disableBarsCoroutine = StartCoroutine(DisableBarsWithPause());
-                i = bars.Length;
+                count = bars.Length;
                 gameManager.SetSmile(true);
             }
 
-            SetShootAnim(i);
+            SetShootAnim(count);
         }
 
-        DisableEnableBars(i, true);
+        DisableEnableBars(count, true);
     }
 
     //----------------------------------------------------------------

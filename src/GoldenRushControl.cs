@@ -18,7 +18,7 @@ public class GoldenRushControl : MonoBehaviour {
         EventManager.onSwitchMode -= OnSwitchMode;
     }
 
-    void OnSwitchMode(bool flag)
+    void OnSwitchMode(bool next)
     {
         anim.SetTrigger("reset");
     }

@@ -44,8 +44,7 @@ public class ShopItems : ScriptableObject
 
 	public ShopItem GetNowSale()
 	{
-		bool b = true;
-		return list.Where(x => x.isNowSale == b).Select(x => x).FirstOrDefault();
+		return list.Where(x => x.isNowSale).Select(x => x).FirstOrDefault();
 	}	
 
 	public ShopItem[] GetClosedInGame()
