@@ -29,27 +29,27 @@ public class ShopItems : ScriptableObject
 	/// </summary>
 	public ShopItem GetShopItem(Toggle toggle)
 	{
-		return list.Where(x => x.toggle == toggle).Select(x => x).FirstOrDefault();
+		return list.Where(x => x.toggle == toggle).FirstOrDefault();
 	}
 
 	public ShopItem GetSelected()
 	{
-		return list.Where(x => x.state == ItemState.Selected).Select(x => x).FirstOrDefault();
+		return list.Where(x => x.state == ItemState.Selected).FirstOrDefault();
 	}
 
 	public ShopItem GetByPurchaseId(Purchase id)
 	{
-		return list.Where(x => x.purchaseId == id).Select(x => x).FirstOrDefault();
+		return list.Where(x => x.purchaseId == id).FirstOrDefault();
 	}
 
 	public ShopItem GetNowSale()
 	{
-		return list.Where(x => x.isNowSale).Select(x => x).FirstOrDefault();
+		return list.Where(x => x.isNowSale).FirstOrDefault();
 	}	
 
 	public ShopItem[] GetClosedInGame()
 	{
-		return list.Where(x => x.state == ItemState.Closed && x.priceType == PriceType.InGame).Select(x => x).ToArray();
+		return list.Where(x => x.state == ItemState.Closed && x.priceType == PriceType.InGame).ToArray();
 	}
 
 	/// <summary>
