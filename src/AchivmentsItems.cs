@@ -25,11 +25,11 @@ public class AchivmentsItems : ScriptableObject
 	/// </summary>
 	public Achivment GetAchivment(Toggle toggle)
 	{
-		return list.Where(x => x.toggle == toggle).Select(x => x).FirstOrDefault();
+		return list.Where(x => x.toggle == toggle).FirstOrDefault();
 	}
 
 	public Achivment GetAchivment(AchivmentState state)
 	{
-		return list.Where(x => x.state == state).Select(x => x).FirstOrDefault();
+		return list.Where(x => x.state == state).FirstOrDefault();
 	}
 }
